@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class quitButton : MonoBehaviour {
+
+    public void quitGame()
+    {
+        Application.Quit();
+    }
+}
