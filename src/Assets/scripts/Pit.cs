@@ -48,8 +48,8 @@ public class Pit : MonoBehaviour {
 		}
 		levelSound=sources[2];
 		levelSound.clip=levelUp;
-		levelSound.volume=PlayerPrefs.GetFloat("levelVol", 1.0f);
-		if(PlayerPrefs.GetInt("levelOn", 1)==0){
+		levelSound.volume=PlayerPrefs.GetFloat("fxVol", 1.0f);
+		if(PlayerPrefs.GetInt("fxOn", 1)==0){
 			levelSound.mute=true;
 		}else{
 			levelSound.mute=false;
@@ -62,9 +62,10 @@ public class Pit : MonoBehaviour {
 	void Update () {
 		if (!enMenu && !fin) {
 			if (jugando) {
-				LeerTeclas ();
 				if (scriptPieza.getPosY () < 0 || gemas [scriptPieza.getPosX (), scriptPieza.getPosY ()] != null) {
 					ColocarGemas ();
+				} else {
+					LeerTeclas ();
 				}
 			}
 			if (!jugando && !cayendo) {
