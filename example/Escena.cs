@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 public class Escena
 {
-    public const float Dt = 1f / 60;
+    const float Dt = 1f / 60;
     const int Reposo = 15;   // frames that pass after each command
 
     // Each button and the panels it stands on; pause stands on the game's screen, with no panel open.
@@ -92,8 +92,7 @@ public class Escena
 
         fondo = new GameObject("Background");
         Nuevo<Background>("Canvas", null).background = fondo;
-        Nuevo<MusicBackground>("MenuMusic", fondo).music = new AudioClip("menu music");
-        Nuevo<AudioSource>("MenuMusic", fondo);
+        Nuevo<AudioSource>("MenuMusic", fondo).gameObject.AddComponent<MusicBackground>().music = new AudioClip("menu music");
         Nuevo<CloudMovement>("Cloud1", fondo).transform.localPosition = new Vector3(100, 0, 0);
         Nuevo<CloudMovement>("Cloud2", fondo).transform.localPosition = new Vector3(400, 0, 0);
         pit.Anuncios = Nuevo<UnityAdsButton>("Anuncios", null).gameObject;
@@ -107,15 +106,11 @@ public class Escena
         return g;
     }
 
-    // A component on an object of that name, beside the others of that name or new.
+    // A new object of that name, under padre if given, with a component T.
     static T Nuevo<T>(string nombre, GameObject padre) where T : Component, new()
     {
-        GameObject g = padre == null ? null : padre.transform.children.Select(c => c.gameObject).FirstOrDefault(c => c.name == nombre);
-        if (g == null)
-        {
-            g = new GameObject(nombre);
-            if (padre != null) g.transform.SetParent(padre.transform);
-        }
+        GameObject g = new GameObject(nombre);
+        if (padre != null) g.transform.SetParent(padre.transform);
         return g.AddComponent<T>();
     }
 
