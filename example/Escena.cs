@@ -18,7 +18,8 @@ public class Escena
         { "play", "Panel Principal" }, { "settings", "Panel Principal" }, { "quit", "Panel Principal" },
         { "difficulty", "Panel dificultad" }, { "yes", "PanelQuit" }, { "musicvol", "PanelSettings" },
         { "fxvol", "PanelSettings" }, { "music", "PanelSettings" }, { "fx", "PanelSettings" },
-        { "resume", "PanelPausa" }, { "restart", "PanelPausa PanelFin" }, { "pause", "" } };
+        { "resume", "PanelPausa" }, { "restart", "PanelPausa PanelFin" }, { "pause", "" },
+        { "menu", "Panel Principal Panel dificultad PanelSettings PanelQuit PanelPausa PanelFin" } };
 
     public Pit pit;
     public GameObject fondo, panelFin;
@@ -151,8 +152,11 @@ public class Escena
             case "pause": Mostrar("PanelPausa"); pit.pause(); break;
             case "resume": Mostrar(null); pit.resume(); break;
             case "restart": Mostrar(null); pit.restart(); break;
-            case "musicvol": sliderMusica.value = float.Parse(arg, CultureInfo.InvariantCulture); break;
-            case "fxvol": sliderFx.value = float.Parse(arg, CultureInfo.InvariantCulture); break;
+            case "musicvol":
+            case "fxvol":
+                if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float vol)) { Console.WriteLine("(" + p[0] + " needs a number from 0 to 1)"); return; }
+                (p[0] == "musicvol" ? sliderMusica : sliderFx).value = vol;
+                break;
             case "music":
                 toggleMusica.isOn = arg == "on";
                 toggleMusica.GetComponent<checkMusic>().onChange();

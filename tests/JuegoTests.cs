@@ -193,6 +193,9 @@ public class JuegoTests
         y = p.transform.position.y;
         e.Frames(60);
         Assert.True(y - p.transform.position.y > antes * 1.5f);
+        // At level 2 three gems score 3 * 2, once.
+        Soltar(0, 5, 5, 5);
+        Assert.Equal(18, e.pit.getPoints());
     }
 
     void LlenarColumna3()
@@ -279,6 +282,7 @@ public class JuegoTests
         e.Comando("settings");
         e.Comando("musicvol 0.4");
         e.Comando("music off");
+        e.Comando("musicvol");
         Assert.Equal(0.4f, Fuente(0).volume);
         Assert.True(Fuente(0).mute);
         e.Comando("fxvol 0.3");
@@ -327,6 +331,8 @@ public class JuegoTests
         Empezar(4);
         Assert.False(e.fondo.activeSelf);
         Assert.Null(GameObject.Find("Cloud1"));
+        e.Comando("menu");
+        Assert.False(e.fondo.activeSelf);
     }
 
     [Fact]

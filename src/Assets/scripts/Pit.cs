@@ -295,7 +295,9 @@ public class Pit : MonoBehaviour {
 				}
 			}
 		}
-		pointsTemp=pointsTemp*level;
+		if (jugando) {
+			pointsTemp=pointsTemp*level;
+		}
 		if (cayendo) {
 			CaerPiezas ();
 		}
