@@ -182,7 +182,7 @@ public class Pit : MonoBehaviour {
 		level = 1;
 		points = 0;
 		pointsTemp=0;
-		clonPieza = Instantiate (pieza) as GameObject;
+		clonPieza = Instantiate (pieza);
 		scriptPieza = clonPieza.GetComponent<Pieza> ();
 		scriptPieza.inicializar (dificultad);
 		Time.timeScale=1;
@@ -326,7 +326,7 @@ public class Pit : MonoBehaviour {
 			levelSound.Play();
 		}
 		recolocarGemas ();
-		clonPieza = Instantiate (pieza) as GameObject;
+		clonPieza = Instantiate (pieza);
 		scriptPieza = clonPieza.GetComponent<Pieza> ();
 		scriptPieza.inicializar (dificultad);
 		scriptPieza.setLevel (level);
@@ -334,11 +334,11 @@ public class Pit : MonoBehaviour {
 	}
 	void ColocarGemas(){
 
-		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 1] = Instantiate (scriptPieza.getGem (0)) as GameObject;
+		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 1] = Instantiate (scriptPieza.getGem (0));
 		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 1].GetComponent<Gem> ().setPos (scriptPieza.getPosX (), scriptPieza.getPosY () + 1);
-		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 2] = Instantiate (scriptPieza.getGem (1)) as GameObject;
+		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 2] = Instantiate (scriptPieza.getGem (1));
 		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 2].GetComponent<Gem> ().setPos (scriptPieza.getPosX (), scriptPieza.getPosY () + 2);
-		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 3] = Instantiate (scriptPieza.getGem (2)) as GameObject;
+		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 3] = Instantiate (scriptPieza.getGem (2));
 		gemas [scriptPieza.getPosX (), scriptPieza.getPosY () + 3].GetComponent<Gem> ().setPos (scriptPieza.getPosX (), scriptPieza.getPosY () + 3);
 		Destroy (clonPieza);
 		jugando = false;
@@ -349,31 +349,19 @@ public class Pit : MonoBehaviour {
 		if (Input.touchCount > 0) {
 			Touch touch = Input.GetTouch (0);
 			if (touch.phase == TouchPhase.Began) {
-				Vector3 coordenadas = Input.mousePosition;
-				coordenadas.z = -3f + 0.4f;
-				coordenadas = Camera.main.ScreenToWorldPoint (coordenadas);
-				float margenIzq = clonPieza.transform.position.x;
 				mouseDown=Time.time;
 			} if(touch.phase==TouchPhase.Ended && mouseDown>0 && Time.time-mouseDown<0.5f){
-				Vector3 coordenadas = (Vector3)touch.position;
-				coordenadas.z = -3f + 0.4f;
-				coordenadas = Camera.main.ScreenToWorldPoint (coordenadas);
-				float margenIzq = clonPieza.transform.position.x;
 					scriptPieza.Mover (ROTAR, 0);
 				mouseDown=0;
 				return;
 			}else if(touch.phase==TouchPhase.Moved){
-				Vector3 coordenadas = (Vector3)touch.position;
-				coordenadas.z = -3f + 0.4f;
-				coordenadas = Camera.main.ScreenToWorldPoint (coordenadas);
-				float margenIzq = clonPieza.transform.position.x;
 				print("deltaposition="+touch.deltaPosition.y);
 				if(touch.deltaPosition.y<-10){
 						scriptPieza.Mover (CAER, speedDown);
 						return;
 				}
 			}
-			Vector3 coord = (Vector3)touch.position;
+			Vector3 coord = touch.position;
 				coord.z = -3f + 0.4f;
 				coord = Camera.main.ScreenToWorldPoint (coord);
 				float margen = clonPieza.transform.position.x;
