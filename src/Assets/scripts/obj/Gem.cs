@@ -79,7 +79,6 @@ public class Gem : MonoBehaviour {
             destinoCaida = posicion;
             destinoCaida.y -= posiciones;
             this.transform.position = Vector3.Lerp(posicion, destinoCaida, Time.deltaTime * speed);
-            speed = speed * 1;
             cayendo = true;            
         }
         else

@@ -303,7 +303,7 @@ public class Pieza : MonoBehaviour {
         if (isRotating.x == 0 && !isMoving)
         {
             isRotating.x = speedLateral;
-            GameObject gemFutMid = gemUp;
+            GameObject gemFutDown = gemUp;
 
             Vector3 pos1 = gemUp.transform.position;
             pos1.y -= 2;
@@ -319,17 +319,13 @@ public class Pieza : MonoBehaviour {
 
             gemUp = gemMid;
             gemMid = gemDown;
-            gemDown = gemFutMid;
-
-            isRotating.x = speedLateral;
+            gemDown = gemFutDown;
         }
     }
 
     void CalcularPosY()
     {
-        Vector3 posicion = transform.position;
-        float a = transform.position.y + 3.5f;
-        posy = Mathf.RoundToInt(a);
+        posy = Mathf.RoundToInt(transform.position.y + 3.5f);
     }
 
     void Izquierda(float speed)
